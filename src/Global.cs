@@ -167,7 +167,7 @@ namespace Norremex
         }
 
         public static Languages.CulturesHelper CulturesHelper = null;
-        public static XmlDataProvider xmlDocument = null;
+        public static XmlDataProvider xmlDocument;
 
         public static Communication.CommunicationProcess commProcess = null;
 

@@ -30,6 +30,10 @@ namespace Norremex.Communication
         SendMagCalibrate            = 0xBA,
         SendGyroCalibrate           = 0xBB,
         SendAutoTune                = 0xBC,
-        SendLevelCalibrate          = 0xCA
+        SendLevelCalibrate          = 0xCA,
+        /// <summary>
+        /// A packet with no command byte (GproSendPacket); no other code has every bit set.
+        /// </summary>
+        Normal                      = 0xFF
     }
 }

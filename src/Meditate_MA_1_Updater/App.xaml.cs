@@ -1,4 +1,9 @@
+using System;
 using System.Windows;
+using System.Windows.Data;
+using Norremex;
+using Norremex.Languages;
+using Norremex.Meditate.MA1.Updater;
 
 namespace Meditate_MA_1_Updater
 {
@@ -10,6 +15,16 @@ namespace Meditate_MA_1_Updater
     {
         public App()
         {
+            // CulturesHelper puts the chosen language file here.
+            Resources.Add("xmlLanguageProvider", new XmlDataProvider());
+        }
+
+        [STAThread]
+        public static void Main()
+        {
+            App app = new App();
+            Global.CulturesHelper = new CulturesHelper();
+            app.Run(new MainWindow());
         }
     }  
 }
