@@ -50,6 +50,7 @@ namespace Norremex.Meditate.MA1.Updater
                 new TransformConverter(UpdateState.Success, Visibility.Visible, Visibility.Collapsed));
             Global.setBinding(btnUpdateFailed, Button.VisibilityProperty, Global.UpdateInfo, "UpdateState", BindingMode.OneWay,
                 new TransformConverter(UpdateState.Failed, Visibility.Visible, Visibility.Collapsed));
+            Global.setBinding(status, Label.ContentProperty, Global.UpdateInfo, "StateText", BindingMode.OneWay);
             #endregion
 
             SearchDeviceTimer = new DispatcherTimer();
@@ -328,7 +329,11 @@ namespace Norremex.Meditate.MA1.Updater
                 var file = System.Windows.Application.GetResourceStream(path).Stream as UnmanagedMemoryStream;
                 int size = (int)file.Length;
                 if (!Global.commProcess.SetBinarySize(size))
+                {
+                    Global.UpdateInfo.UpdateState = UpdateState.Failed;
+                    Global.UpdateInfo.StateText = "Update Failed";
                     return false;
+                }
 
                 Global.UpdateInfo.StatePercent = start;
                 short packetSize = Global.commProcess.AskPacketSize();
