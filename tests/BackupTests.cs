@@ -84,5 +84,14 @@ namespace Norremex.Tests
             table.SetParamDataUIValue((GimbalParam)15, 45);    // zoom -1
             Assert.Equal(-45, table.GetParamDataValue((GimbalParam)15));
         }
+
+        [Fact]
+        public void ARawZeroShowsOnTheSliderThroughTheOffset()
+        {
+            var calibration = new Informations().GetCalibrateValueProperty((RadioCalibrate)0);
+
+            calibration.Value = 0;   // offset 1024, zoom 6.4
+            Assert.Equal(-160, calibration.UIValue, 3);
+        }
     }
 }

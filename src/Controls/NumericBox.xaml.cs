@@ -73,8 +73,9 @@ namespace Norremex.Controls
 
         private void NumericBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            // The wheel only steps the value while the box has focus.
-            this.MouseWheel -= this.mouseWheelEventHandler;
+            // The wheel only steps the value while the box has focus; Enter raises this event
+            // with focus kept, and the wheel stays on.
+            if (!this.IsFocused) this.MouseWheel -= this.mouseWheelEventHandler;
             this.TextCheck();
             // Raised on every focus loss, whether or not the value moved.
             this.RaiseEvent(new RoutedEventArgs(NumericBox.ValueChangedEvent));
@@ -145,8 +146,8 @@ namespace Norremex.Controls
         {
             // One notch is 120 delta; integer division means partial deltas under 120 do nothing.
             Value += e.Delta / 120;
-            // Clamped to Maximum before Minimum; with both at default 0 every wheel step ends at
-            // 0.
+            // Clamped to Maximum before Minimum; both limits 0 means no range, as in TextCheck.
+            if (Minimum == 0 && Maximum == 0) return;
             Value = (Value > Maximum) ? Maximum : Value;
             Value = Value < Minimum ? Minimum : Value;
         }

@@ -39,8 +39,9 @@ namespace Norremex.Languages
             set
             {
 
+                // A language whose file did not load is not stored.
+                if (!ChangeLanguage(value)) return;
                 selectedLanguage = value;
-                ChangeLanguage(selectedLanguage);
                 OnPropertyChanged(new PropertyChangedEventArgs("SelectedLanguage"));
 
             }
@@ -60,8 +61,9 @@ namespace Norremex.Languages
                         string lanSourcePath = string.Format("{0}\\{1}.{2}.xml", _languageFolder, _resourcePrefix, languageName);
                         // GetResourceStream throws IOException when the resource is missing, and
                         // that exception is what marks a language as absent. The stream is only
-                        // probed here, not read.
+                        // probed here, not read, and closed at once.
                         StreamResourceInfo ri = Application.GetResourceStream(new Uri(lanSourcePath, UriKind.Relative));
+                        ri.Stream.Dispose();
                         Log.ToConsole(LogMsgType.Normal, "找到 " + languageName);
                         _supportedLanguages.Add(LanguageInfo.GetLanguageInfo(languageName));
                         _isFoundInstalledLanguage = true;
@@ -88,10 +90,11 @@ namespace Norremex.Languages
 
                     LanguageInfo currentLanguage = LanguageInfo.GetLanguageInfo(userlanguage);
                     // A culture with no entry in SuportLanguages, or one whose file was not found,
-                    // falls back to en-US.
+                    // falls back to en-US, or to the first language found when en-US is missing.
                     if ((currentLanguage == null) || !_supportedLanguages.Contains(currentLanguage))
                     {
                         currentLanguage = LanguageInfo.GetLanguageInfo("en-US");
+                        if (!_supportedLanguages.Contains(currentLanguage)) currentLanguage = _supportedLanguages[0];
                         Log.ToConsole(LogMsgType.Normal, "找不到紀錄/語系檔案，改用語系:" + currentLanguage.Name);
                     }
 
@@ -102,7 +105,8 @@ namespace Norremex.Languages
                         this.SelectedLanguage = currentLanguage;
                     }
 
-                    Settings.Default.DefaultLanguage = SelectedLanguage.Name;
+                    // SelectedLanguage stays null when its file fails to load.
+                    Settings.Default.DefaultLanguage = SelectedLanguage?.Name;
                     Settings.Default.Save();
 
                 }
@@ -125,9 +129,10 @@ namespace Norremex.Languages
         }
         /// <summary>
         /// Takes object so it can be passed a bound parameter. The cast runs outside the try, so a
-        /// non-LanguageInfo argument throws. A language not in the found list is ignored.
+        /// non-LanguageInfo argument throws. A language not in the found list is ignored. Returns
+        /// true only when the language file was loaded.
         /// </summary>
-        public static void ChangeLanguage(object obj)
+        public static bool ChangeLanguage(object obj)
         {
             LanguageInfo language = (LanguageInfo)obj;
             if (language != null && _supportedLanguages.Contains(language))
@@ -136,7 +141,7 @@ namespace Norremex.Languages
 
                 try
                 {
-                    System.IO.Stream stream = Application.GetResourceStream(new Uri(lanSourcePath, UriKind.Relative)).Stream;
+                    using System.IO.Stream stream = Application.GetResourceStream(new Uri(lanSourcePath, UriKind.Relative)).Stream;
                     Log.ToConsole(LogMsgType.Outgoing, "載入語系 : " + language);
                     XmlDocument doc = new XmlDocument();
                     doc.Load(stream);
@@ -144,17 +149,17 @@ namespace Norremex.Languages
                     // The new document is assigned before the setting is saved. If Load fails, the
                     // provider keeps the previous document and the setting is not saved.
                     LanguageProvider.Document = doc;
-                    stream.Dispose();
                     Settings.Default.DefaultLanguage = language.Name;
                     Settings.Default.Save();
                     LanguageProvider.Refresh();
-                   
+                    return true;
                 }
                 catch (Exception ex)
                 {
                     Log.ToConsole(LogMsgType.Error, "載入失敗 : " + ex.Message);
                 }
             }
+            return false;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -65,8 +65,6 @@ namespace Norremex.Meditate.MA1.Struct
         #region Constructor
         public Informations()
         {
-            // Index 12 is never assigned, so it stays null. GetParamDataValue(OSDParam) for that
-            // slot throws NullReferenceException.
             OSDParamData = new Property[OSDParamLength];
             OSDParamData[0] = new Property((Int16)0, 1, 0, 1, 0);         //OSD 開起休眠
             OSDParamData[1] = new Property((Int16)0, 1, 1, 1, 0);         //OSD 飛行高度模式
@@ -80,6 +78,7 @@ namespace Norremex.Meditate.MA1.Struct
             OSDParamData[9] = new Property((Int16)0, 0, 0, 1, 0);         //888888
             OSDParamData[10] = new Property((Int16)0, 0, 0, 1, 0);        //888888
             OSDParamData[11] = new Property((Int16)0, 0, 0, 1, 0);        //888888
+            OSDParamData[12] = new Property((Int16)0, 0, 0, 1, 0);        //888888
             OSDParamData[13] = new Property((Int16)0, 0, 0, 1, 0);        //888888
             OSDParamData[14] = new Property((Int16)0, 0, 0, 1, 0);        //888888
             OSDParamData[15] = new Property((Int16)0, 0, 0, 1, 0);        //888888

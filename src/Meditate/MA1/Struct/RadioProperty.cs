@@ -54,16 +54,8 @@ namespace Norremex.Meditate.MA1.Struct
         {
             get
             {
-                // Raw 0 always shows as 0, whatever the offset. For a calibration entry, raw 0
-                // gives 0 rather than (0 - 1024) / 6.4 = -160.
-                if (value == 0)
-                {
-                    return 0;
-                }
-                else
-                {
-                    return (value - offset) / zoom;
-                }
+                // For a calibration entry, raw 0 gives (0 - 1024) / 6.4 = -160.
+                return (value - offset) / zoom;
             }
 
         }

@@ -326,7 +326,7 @@ namespace Norremex.Meditate.MA1.Updater
             if (Global.Informations.NeedUpdate[(int)part])
             {
                 var path = new Uri(Global.Informations.FileName[(int)part], UriKind.Relative);
-                var file = System.Windows.Application.GetResourceStream(path).Stream as UnmanagedMemoryStream;
+                using var file = System.Windows.Application.GetResourceStream(path).Stream as UnmanagedMemoryStream;
                 int size = (int)file.Length;
                 if (!Global.commProcess.SetBinarySize(size))
                 {
