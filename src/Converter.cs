@@ -20,7 +20,7 @@ namespace Norremex
             {
                 // Each byte becomes two hex digits plus a space, e.g. 0x0A gives "0a " and 0xFF
                 // gives "ff ", so the text keeps a trailing space.
-                hex.Append((Convert.ToString(b, 16)).PadLeft(2, '0').PadRight(3, ' '));
+                hex.Append(Convert.ToString(b, 16).PadLeft(2, '0').PadRight(3, ' '));
             }
             return hex.ToString().ToUpper();
         }

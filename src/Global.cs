@@ -50,7 +50,7 @@ namespace Norremex
             if (EncryptedData.Length < 4)
                 return null;
 
-            int DataLength = System.BitConverter.ToInt32(EncryptedData, 0);
+            int DataLength = BitConverter.ToInt32(EncryptedData, 0);
 
             // Rejects negative or oversized lengths before allocating, so a corrupt prefix cannot
             // cause an out-of-range copy.
@@ -119,7 +119,7 @@ namespace Norremex
         public static FileRecoveryState RecoverDatas(DataType dataType,
             byte[] EncryptedData)
         {
-            byte[] DataBeBackuped = (byte[])Decode(EncryptedData);
+            byte[] DataBeBackuped = Decode(EncryptedData);
             if (DataBeBackuped == null)
             {
                 return FileRecoveryState.FileFormatFailed;
@@ -244,7 +244,7 @@ namespace Norremex
             newbinding.Converter = converter;
             for (int ii = 0; ii < binding.Length; ii++)
             {
-                newbinding.Bindings.Add((BindingBase)binding[ii]);
+                newbinding.Bindings.Add(binding[ii]);
             }
             element.SetBinding(dp, newbinding);
         }

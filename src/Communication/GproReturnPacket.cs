@@ -20,8 +20,8 @@ namespace Norremex.Communication
 
         private readonly ResponseCommand command;
 
-        //storagae byte[]
-        private static readonly byte Checksum = (byte)0;
+        //storage byte[]
+        private static readonly byte Checksum = 0;
         private int dataLength = 0;
         private byte[] data;
         private byte checksum = 0;

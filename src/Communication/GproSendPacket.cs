@@ -39,7 +39,7 @@ namespace Norremex.Communication
                 packet[0] = Header[0];
                 packet[1] = Header[1];
                 packet[2] = Header[2];
-                packet[3] = (byte)(count);
+                packet[3] = (byte)count;
                 Array.Copy(data, offset, packet, 4, count);
             }
             else

@@ -11,7 +11,7 @@ namespace Norremex.Converters
         public object Convert(object value, Type targetType,
             object parameter, System.Globalization.CultureInfo culture)
         {
-            return value == null ? true: false;
+            return value == null;
         }
 
         /// <summary>

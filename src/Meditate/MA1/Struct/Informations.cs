@@ -66,67 +66,67 @@ namespace Norremex.Meditate.MA1.Struct
         public Informations()
         {
             OSDParamData = new Property[OSDParamLength];
-            OSDParamData[0] = new Property((Int16)0, 1, 0, 1, 0);         //OSD 開起休眠
-            OSDParamData[1] = new Property((Int16)0, 1, 1, 1, 0);         //OSD 飛行高度模式
-            OSDParamData[2] = new Property((Int16)0, 1, 0, 1, 0);         //OSD 飛行速度模式
-            OSDParamData[3] = new Property((Int16)(-32), 31, 0, 1, 0);       //OSD 飛行時間時區
-            OSDParamData[4] = new Property((Int16)(-16), 15, 0, -1, 0);      //OSD 攝氏/華氏
-            OSDParamData[5] = new Property((Int16)0, 1, 0, 1, 0);         //rcTiltEnable
-            OSDParamData[6] = new Property((Int16)0, 8, 0, 1, 0);         //Tilt和PTZ Control使用的Radio的端子
-            OSDParamData[7] = new Property((Int16)1, 2, 1, 1, 0);         //OSD的RS232 baudrate  
-            OSDParamData[8] = new Property((Int16)0, 0, 0, 1, 0);         //888888
-            OSDParamData[9] = new Property((Int16)0, 0, 0, 1, 0);         //888888
-            OSDParamData[10] = new Property((Int16)0, 0, 0, 1, 0);        //888888
-            OSDParamData[11] = new Property((Int16)0, 0, 0, 1, 0);        //888888
-            OSDParamData[12] = new Property((Int16)0, 0, 0, 1, 0);        //888888
-            OSDParamData[13] = new Property((Int16)0, 0, 0, 1, 0);        //888888
-            OSDParamData[14] = new Property((Int16)0, 0, 0, 1, 0);        //888888
-            OSDParamData[15] = new Property((Int16)0, 0, 0, 1, 0);        //888888
-            OSDParamData[16] = new Property((Int16)0, 0, 0, 1, 0);        //888888
-            OSDParamData[17] = new Property((Int16)0, 0, 0, 1, 0);        //888888
+            OSDParamData[0] = new Property(0, 1, 0, 1, 0);         //OSD 開起休眠
+            OSDParamData[1] = new Property(0, 1, 1, 1, 0);         //OSD 飛行高度模式
+            OSDParamData[2] = new Property(0, 1, 0, 1, 0);         //OSD 飛行速度模式
+            OSDParamData[3] = new Property(-32, 31, 0, 1, 0);       //OSD 飛行時間時區
+            OSDParamData[4] = new Property(-16, 15, 0, -1, 0);      //OSD 攝氏/華氏
+            OSDParamData[5] = new Property(0, 1, 0, 1, 0);         //rcTiltEnable
+            OSDParamData[6] = new Property(0, 8, 0, 1, 0);         //Tilt和PTZ Control使用的Radio的端子
+            OSDParamData[7] = new Property(1, 2, 1, 1, 0);         //OSD的RS232 baudrate  
+            OSDParamData[8] = new Property(0, 0, 0, 1, 0);         //888888
+            OSDParamData[9] = new Property(0, 0, 0, 1, 0);         //888888
+            OSDParamData[10] = new Property(0, 0, 0, 1, 0);        //888888
+            OSDParamData[11] = new Property(0, 0, 0, 1, 0);        //888888
+            OSDParamData[12] = new Property(0, 0, 0, 1, 0);        //888888
+            OSDParamData[13] = new Property(0, 0, 0, 1, 0);        //888888
+            OSDParamData[14] = new Property(0, 0, 0, 1, 0);        //888888
+            OSDParamData[15] = new Property(0, 0, 0, 1, 0);        //888888
+            OSDParamData[16] = new Property(0, 0, 0, 1, 0);        //888888
+            OSDParamData[17] = new Property(0, 0, 0, 1, 0);        //888888
             
             // From 17 to 32 the slots come in pairs. Each odd slot is built with (0, 8, ...) and
             // the even slot after it with (-1, 1, ...). The third arguments 0+1 to 0+8 are each
             // used once across the eight odd slots.
             gimbalParamData = new Property[GimbalParamLength];
-            gimbalParamData[0] = new Property((Int16)10, 200, 100, 1, 0);  //walkingRate
-            gimbalParamData[1] = new Property((Int16)(-100), 100, 0, 10, 0);  //walkingExpo
-            gimbalParamData[2] = new Property((Int16)10, 200, 100, 1, 0);  //stickRate
-            gimbalParamData[3] = new Property((Int16)(-100), 100, 0, 10, 0);    //stickExpo
-            gimbalParamData[4] = new Property((Int16)10, 200, 100, 1, 0);    //buttonRate
-            gimbalParamData[5] = new Property((Int16)(-100), 100, 0, 10, 0);   //buttonExpo
-            gimbalParamData[6] = new Property((Int16)0, 1, 0, 1, 0);       //PanPriority
-            gimbalParamData[7] = new Property((Int16)0, 1, 0, 1, 0);       //RollPriority
-            gimbalParamData[8] = new Property((Int16)0, 1, 0, 1, 0);       //TiltPriority
-            gimbalParamData[9] = new Property((Int16)30, 120, 60, 1, 0);   //Pan Vmax
-            gimbalParamData[10] = new Property((Int16)30, 120, 60, 1, 0);    //Roll Vmax
-            gimbalParamData[11] = new Property((Int16)30, 120, 60, 1, 0);     //Tilt Vmax
-            gimbalParamData[12] = new Property((Int16)0, 2, 0, 1, 0);        //Pan 速度控制堆疊 如果為1則速度是往上堆疊而不是直接設定速度 為2時為角度堆疊而非速度堆疊
-            gimbalParamData[13] = new Property((Int16)0, 2, 0, 1, 0);        //Tilt 
-            gimbalParamData[14] = new Property((Int16)0, 30, 0, 1, 0);       //360度攝影feedforward
-            gimbalParamData[15] = new Property((Int16)(-120), 0, -90, -1, 0); //值 0~120 對應到 Horizontal Gain從 20 到 0.4 (fix to 90) 
-            gimbalParamData[16] = new Property((Int16)0, 1, 0, 1, 0);       //888888  ParamOffset 16
+            gimbalParamData[0] = new Property(10, 200, 100, 1, 0);  //walkingRate
+            gimbalParamData[1] = new Property(-100, 100, 0, 10, 0);  //walkingExpo
+            gimbalParamData[2] = new Property(10, 200, 100, 1, 0);  //stickRate
+            gimbalParamData[3] = new Property(-100, 100, 0, 10, 0);    //stickExpo
+            gimbalParamData[4] = new Property(10, 200, 100, 1, 0);    //buttonRate
+            gimbalParamData[5] = new Property(-100, 100, 0, 10, 0);   //buttonExpo
+            gimbalParamData[6] = new Property(0, 1, 0, 1, 0);       //PanPriority
+            gimbalParamData[7] = new Property(0, 1, 0, 1, 0);       //RollPriority
+            gimbalParamData[8] = new Property(0, 1, 0, 1, 0);       //TiltPriority
+            gimbalParamData[9] = new Property(30, 120, 60, 1, 0);   //Pan Vmax
+            gimbalParamData[10] = new Property(30, 120, 60, 1, 0);    //Roll Vmax
+            gimbalParamData[11] = new Property(30, 120, 60, 1, 0);     //Tilt Vmax
+            gimbalParamData[12] = new Property(0, 2, 0, 1, 0);        //Pan 速度控制堆疊 如果為1則速度是往上堆疊而不是直接設定速度 為2時為角度堆疊而非速度堆疊
+            gimbalParamData[13] = new Property(0, 2, 0, 1, 0);        //Tilt 
+            gimbalParamData[14] = new Property(0, 30, 0, 1, 0);       //360度攝影feedforward
+            gimbalParamData[15] = new Property(-120, 0, -90, -1, 0); //值 0~120 對應到 Horizontal Gain從 20 到 0.4 (fix to 90) 
+            gimbalParamData[16] = new Property(0, 1, 0, 1, 0);       //888888  ParamOffset 16
             
-            gimbalParamData[17] = new Property((Int16)0, 8, 0+4, 1, 0);      //Tilt_Upper_Limit
-            gimbalParamData[19] = new Property((Int16)0, 8, 0+2, 1, 0);      //Pan_Lower_Limit
-            gimbalParamData[21] = new Property((Int16)0, 8, 0+1, 1, 0);       //Pan_Upper_Limit
-            gimbalParamData[23] = new Property((Int16)0, 8, 0+5, 1, 0);      //Tilt_Lower_Limit
-            gimbalParamData[25] = new Property((Int16)0, 8, 0+6, 1, 0);     //Roll下極限
-            gimbalParamData[27] = new Property((Int16)0, 8, 0+7, 1, 0);     //Roll上極限
-            gimbalParamData[29] = new Property((Int16)0, 8, 0+3, 1, 0);       //Home Mode
-            gimbalParamData[31] = new Property((Int16)0, 8, 0+8, 1, 0);     //888888
+            gimbalParamData[17] = new Property(0, 8, 0+4, 1, 0);      //Tilt_Upper_Limit
+            gimbalParamData[19] = new Property(0, 8, 0+2, 1, 0);      //Pan_Lower_Limit
+            gimbalParamData[21] = new Property(0, 8, 0+1, 1, 0);       //Pan_Upper_Limit
+            gimbalParamData[23] = new Property(0, 8, 0+5, 1, 0);      //Tilt_Lower_Limit
+            gimbalParamData[25] = new Property(0, 8, 0+6, 1, 0);     //Roll下極限
+            gimbalParamData[27] = new Property(0, 8, 0+7, 1, 0);     //Roll上極限
+            gimbalParamData[29] = new Property(0, 8, 0+3, 1, 0);       //Home Mode
+            gimbalParamData[31] = new Property(0, 8, 0+8, 1, 0);     //888888
            
 
-            gimbalParamData[18] = new Property((Int16)(-1), 1, 1, 1, 0);       //Tilt_limit_direction        
-            gimbalParamData[20] = new Property((Int16)(-1), 1, -1, -1, 0);       //Pan_limit_direction
-            gimbalParamData[22] = new Property((Int16)(-1), 1, 1, 1, 0);       //Pan_limit_direction
-            gimbalParamData[24] = new Property((Int16)(-1), 1, 1, 1, 0);       //Tilt_limit_direction
-            gimbalParamData[26] = new Property((Int16)(-1), 1, 1, 1, 0);      //Roll方向
-            gimbalParamData[28] = new Property((Int16)(-1), 1, 1, 1, 0);      //Roll方向
-            gimbalParamData[30] = new Property((Int16)(-1), 1, 1, 1, 0);       //Home Param
-            gimbalParamData[32] = new Property((Int16)(-1), 1, 1, 1, 0);      //888888
+            gimbalParamData[18] = new Property(-1, 1, 1, 1, 0);       //Tilt_limit_direction        
+            gimbalParamData[20] = new Property(-1, 1, -1, -1, 0);       //Pan_limit_direction
+            gimbalParamData[22] = new Property(-1, 1, 1, 1, 0);       //Pan_limit_direction
+            gimbalParamData[24] = new Property(-1, 1, 1, 1, 0);       //Tilt_limit_direction
+            gimbalParamData[26] = new Property(-1, 1, 1, 1, 0);      //Roll方向
+            gimbalParamData[28] = new Property(-1, 1, 1, 1, 0);      //Roll方向
+            gimbalParamData[30] = new Property(-1, 1, 1, 1, 0);       //Home Param
+            gimbalParamData[32] = new Property(-1, 1, 1, 1, 0);      //888888
 
-            gimbalParamData[33] = new Property((Int16)0, 1, 0, 1, 0);       //888888  888888 Offset 32  
+            gimbalParamData[33] = new Property(0, 1, 0, 1, 0);       //888888  888888 Offset 32  
 
             // RadioProperty arguments are min, max, default, zoom and offset, and the slider shows
             // (value - offset) / zoom. With zoom 5, the raw range -500..500 appears as -100..100.

@@ -21,7 +21,7 @@ namespace Norremex.Meditate.MA1.Updater
     /// </summary>
     public partial class MainWindow
     {
-        private Norremex.Communication.Communicator comm;
+        private Communicator comm;
         private bool ConnState = false;
         private DispatcherTimer SearchDeviceTimer;
         private System.Threading.ThreadStart SearchDeviceThreadStart;
@@ -171,7 +171,7 @@ namespace Norremex.Meditate.MA1.Updater
             {
                 var ret = Global.commProcess.SendReset(BootState.Application);
                 if (ret == null) return false;
-                if ((bool)ret && ret != null)
+                if ((bool)ret)
                     return false;
                 // A board found in bootloader mode reports no version, so the firmware version is
                 // shown as 0.0.0.
