@@ -151,11 +151,9 @@ namespace Norremex.Controls
             Value = (Value > Maximum) ? Maximum : Value;
             Value = Value < Minimum ? Minimum : Value;
         }
-        int n = 0;
 
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
-            n++;
             string text = Text;
             decimal num = Value;
 
