@@ -23,14 +23,8 @@ namespace Norremex.Controls
         public static readonly DependencyProperty DisabledForegroundProperty = DependencyProperty.Register("DisabledForeground", typeof(Brush), typeof(NumericBox), new PropertyMetadata(Brushes.Blue));
         public static readonly DependencyProperty ReplaceProperty = DependencyProperty.Register("Replace", typeof(bool), typeof(NumericBox));
         public static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(ushort), typeof(NumericBox));
-        /// <summary>
-        /// Registered as "MaxPro"; XAML and bindings must use that name, not "Maximum".
-        /// </summary>
-        public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("MaxPro", typeof(decimal), typeof(NumericBox));
-        /// <summary>
-        /// Registered as "MinPro"; XAML and bindings must use that name, not "Minimum".
-        /// </summary>
-        public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("MinPro", typeof(decimal), typeof(NumericBox));
+        public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericBox));
+        public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericBox));
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(decimal), typeof(NumericBox), new PropertyMetadata(0M, OnValueChanged));
 
         private MouseWheelEventHandler mouseWheelEventHandler;
@@ -42,18 +36,18 @@ namespace Norremex.Controls
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             NumericBox numericBox = d as NumericBox;
-            decimal num2;
+            decimal textValue;
             try
             {
                 // Unparsable text counts as 0, so setting Value to 0 over bad text leaves that
                 // text in place.
-                num2 = Convert.ToDecimal(numericBox.Text);
+                textValue = Convert.ToDecimal(numericBox.Text);
             }
             catch
             {
-                num2 = 0;
+                textValue = 0;
             }
-            if (numericBox.Value != num2)
+            if (numericBox.Value != textValue)
             {
                 // Builds a format like "f2" so the text shows DecimalPlaces digits.
                 numericBox.Text = numericBox.Value.ToString('f' + numericBox.DecimalPlaces.ToString());
@@ -155,21 +149,21 @@ namespace Norremex.Controls
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
             string text = Text;
-            decimal num = Value;
+            decimal textValue = Value;
 
             try
             {
                 // Any parse failure clears the text and sets Value to 0.
-                num = Convert.ToDecimal(text);
+                textValue = Convert.ToDecimal(text);
             }
             catch
             {
-                num = 0;
+                textValue = 0;
                 text = "";
             }
-            if (this.Value != num)
+            if (this.Value != textValue)
             {
-                this.Value = num;
+                this.Value = textValue;
             }
             // Assigning Text re-enters this method; the equality guard stops the recursion after
             // one pass.

@@ -12,12 +12,12 @@ namespace Norremex.Meditate.MA1.Struct
         public static float[] parseByteArrayToFloatArray(byte[] bData)
         {
             float[] result = new float[bData.Length / 4];
-            System.IntPtr num = Marshal.AllocHGlobal(bData.Length);
-            Marshal.Copy(bData,0 ,num , bData.Length);
-            Marshal.Copy(num, result, 0, result.Length);
+            System.IntPtr buffer = Marshal.AllocHGlobal(bData.Length);
+            Marshal.Copy(bData,0 ,buffer , bData.Length);
+            Marshal.Copy(buffer, result, 0, result.Length);
             // Freed on the normal path only; an exception from Copy would leave the block
             // allocated.
-            Marshal.FreeHGlobal(num);
+            Marshal.FreeHGlobal(buffer);
             return result;
         }
 
@@ -25,10 +25,10 @@ namespace Norremex.Meditate.MA1.Struct
         {
             // Four bytes per float, e.g. 3 floats become 12 bytes in machine byte order.
             byte[] result = new byte[fData.Length * 4];
-            System.IntPtr num = Marshal.AllocHGlobal(fData.Length * 4);
-            Marshal.Copy(fData, 0,num, fData.Length);
-            Marshal.Copy(num, result, 0, result.Length);
-            Marshal.FreeHGlobal(num);
+            System.IntPtr buffer = Marshal.AllocHGlobal(fData.Length * 4);
+            Marshal.Copy(fData, 0,buffer, fData.Length);
+            Marshal.Copy(buffer, result, 0, result.Length);
+            Marshal.FreeHGlobal(buffer);
             return result;
         }
     }
