@@ -63,7 +63,7 @@ namespace Norremex.Communication
         /// <param name="page">Gimbal最高版本支援的Parameter Format</param>
         public static GproSendPacket CheckConnect(byte page)
         {
-            byte[] p_parameter = { 0x50, 0x54, 0x48, 0x01, page, 0x00 };
+            byte[] p_parameter = { Header[0], Header[1], Header[2], 0x01, page, Checksum };
             calChkSum(p_parameter);
             return new GproSendPacket(p_parameter);
         }
@@ -73,7 +73,7 @@ namespace Norremex.Communication
         /// </summary>
         public static GproSendPacket AskSetting()
         {
-            byte[] package = { 0x50, 0x54, 0x48, 0x01, 0x14, 0x00 };
+            byte[] package = { Header[0], Header[1], Header[2], 0x01, 0x14, Checksum };
             calChkSum(package);
             return new GproSendPacket(package);
         }
@@ -83,7 +83,7 @@ namespace Norremex.Communication
         /// </summary>
         public static GproSendPacket AskParameter()
         {
-            byte[] package = { 0x50, 0x54, 0x48, 0x01, 0x15, 0x00 };
+            byte[] package = { Header[0], Header[1], Header[2], 0x01, 0x15, Checksum };
             calChkSum(package);
             return new GproSendPacket(package);
         }
@@ -97,16 +97,16 @@ namespace Norremex.Communication
             // the floats, and the checksum. For example, 3 floats give 18 bytes with length byte
             // 13.
             byte[] package = new byte[data.Length * 4 + 6];
-            package[0] = 0x50;
-            package[1] = 0x54;
-            package[2] = 0x48;
+            package[0] = Header[0];
+            package[1] = Header[1];
+            package[2] = Header[2];
             package[3] = (byte)(data.Length * 4 + 1);
             package[4] = 0x1F;
             for (int ii = 0; ii < data.Length; ii++)
             {
                 BitConverter.GetBytes(data[ii]).CopyTo(package, ii * 4 + 5);
             }
-            package[package.Length - 1] = 0x00;
+            package[package.Length - 1] = Checksum;
             calChkSum(package);
             return new GproSendPacket(package);
         }
@@ -117,16 +117,16 @@ namespace Norremex.Communication
         public static GproSendPacket SendSetting(float[] data)
         {
             byte[] package = new byte[data.Length * 4 + 6];
-            package[0] = 0x50;
-            package[1] = 0x54;
-            package[2] = 0x48;
+            package[0] = Header[0];
+            package[1] = Header[1];
+            package[2] = Header[2];
             package[3] = (byte)(data.Length * 4 + 1);
             package[4] = 0x1E;
             for (int ii = 0; ii < data.Length; ii++)
             {
                 BitConverter.GetBytes(data[ii]).CopyTo(package, ii * 4 + 5);
             }
-            package[package.Length - 1] = 0x00;
+            package[package.Length - 1] = Checksum;
             calChkSum(package);
             return new GproSendPacket(package);
         }
@@ -136,10 +136,10 @@ namespace Norremex.Communication
         /// </summary>
         public static GproSendPacket SendParameter(byte page, byte index, float data)
         {
-            byte[] package = new byte[]{0x50,0x54,0x48,0x06,page,index,
+            byte[] package = new byte[]{Header[0],Header[1],Header[2],0x06,page,index,
                                         0x00,0x00,0x00,0x00,0x00};
             BitConverter.GetBytes(data).CopyTo(package, 6);
-            package[package.Length - 1] = 0x00;
+            package[package.Length - 1] = Checksum;
             calChkSum(package);
             return new GproSendPacket(package);
         }

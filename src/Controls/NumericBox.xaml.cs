@@ -139,7 +139,7 @@ namespace Norremex.Controls
         private void NumericBox_MouseWheel(object sender, MouseWheelEventArgs e)
         {
             // One notch is 120 delta; integer division means partial deltas under 120 do nothing.
-            Value += e.Delta / 120;
+            Value += e.Delta / Mouse.MouseWheelDeltaForOneLine;
             // Clamped to Maximum before Minimum; both limits 0 means no range, as in TextCheck.
             if (Minimum == 0 && Maximum == 0) return;
             Value = (Value > Maximum) ? Maximum : Value;
